@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+using LuaInterface;
+using BindType = ToLuaMenu.BindType;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+using LuaFramework;
+
+/// <summary>
+/// Delegate shapes for calls passed between C# and the Lua layer.
+/// </summary>
+public delegate void CSFunction(params object[] args);
+
+/// <summary>
+/// Reads a parameter from the Lua state pointer L.
+/// </summary>
+public delegate object LuaToParamFunc(IntPtr L);
+
+public delegate void ManualFunction(TryCatchInfo info);
+
+public delegate void ThreadCallFunc();

@@ -1,0 +1,21 @@
+using LuaFramework;
+using LuaInterface;
+using UnityEngine;
+
+public class LuaCallback : MonoBehaviour
+{
+
+	public LuaFunction func;
+
+	public void Call(string state)
+	{
+		if (this.func != null)
+		{
+			this.func.Call(new object[]
+			{
+				base.transform,
+				state
+			});
+		}
+	}
+}
