@@ -12,11 +12,5 @@ using LuaFramework;
 /// </summary>
 public delegate void CSFunction(params object[] args);
 
-/// <summary>
-/// Reads a parameter from the Lua state pointer L.
-/// </summary>
-public delegate object LuaToParamFunc(IntPtr L);
-
-public delegate void ManualFunction(TryCatchInfo info);
 
 public delegate void ThreadCallFunc();

@@ -719,3 +719,17 @@ enum NODE_TYPE //节点类型
     NODE_TYPE_GD = 0x27,
 
 };
+
+public class OpenCardData {
+    public int banker;
+    public int baoCard;
+    public int[] byCard;
+    public int[] chair0;
+    public int[] chair1;
+    public int bankAddCard;
+}
+
+public class TouchCard {
+    public int chairId;
+    public int needCard;
+}
