@@ -12,5 +12,4 @@ using LuaFramework;
 /// </summary>
 public delegate void CSFunction(params object[] args);
 
-
 public delegate void ThreadCallFunc();

@@ -16,12 +16,16 @@ static class Game
     {
         if (started) return;
         started = true;
-        Application.logMessageReceived += (text, stack, type) => { lock (log) log.Add(text); };
+        // Only plain logs: errors may come late from other tests' socket threads.
+        Application.logMessageReceived += (text, stack, type) =>
+        {
+            if (type == LogType.Log) lock (log) log.Add(text);
+        };
         Host.Start(Path.Combine(Host.Root, "example"));
         Engine.Frame();
     }
 
-    /// <summary>What was logged since the last call.</summary>
+    /// <summary>What was logged, not counting errors, since the last call.</summary>
     public static List<string> Log()
     {
         lock (log)

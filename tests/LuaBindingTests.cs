@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -66,11 +67,15 @@ public class LuaBindingTests
     {
         Game.Start();
         new GameObject("failing");
+        var errors = new List<string>();
+        Application.LogCallback onLog = (text, stack, type) => errors.Add(text);
+        Application.logMessageReceived += onLog;
         var log = Game.Lua(@"
             Cs.UnityEngine_GameObject.Find('failing').transform:SetActive('yes')
             print('after')");
-        Assert.Contains(log, line => line.Contains("SetActive") && line.Contains("bad argument"));
-        Assert.Equal("after", log[log.Count - 1]);
+        Application.logMessageReceived -= onLog;
+        Assert.Contains(errors, line => line.Contains("SetActive") && line.Contains("bad argument"));
+        Assert.Equal(new[] { "after" }, log);
         Assert.True(GameObject.Find("failing").activeSelf);
     }
 }

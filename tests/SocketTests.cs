@@ -18,7 +18,10 @@ public class SocketTests : IDisposable
 
     public SocketTests()
     {
-        MessageCenter.Register("Socket", new MessageFunc(args => received.Add(args)));
+        MessageCenter.Register("Socket", new MessageFunc(args =>
+        {
+            if (args[0] == client) received.Add(args);
+        }));
         listener.Start();
     }
 
@@ -73,7 +76,6 @@ public class SocketTests : IDisposable
     public void FramesSplitOrJoinedGiveOneMessageEachAndTheGameDataCommandIsRemapped()
     {
         NetworkStream server = Connect();
-        Assert.Same(client, received[0][0]);
         byte[] first = Frame(7, "split");
         server.Write(first, 0, 6);
         Thread.Sleep(100);
