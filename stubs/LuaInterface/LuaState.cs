@@ -217,7 +217,7 @@ namespace LuaInterface
             return 0;
         }
 
-        /// <summary>Keeps the delegate alive for as long as Lua holds the function; exceptions stop here.</summary>
+        /// <summary>Keeps the delegate handed to KeraLua alive; an exception stops here, logged.</summary>
         private KeraLua.LuaFunction Keep(Func<Lua, int> body)
         {
             KeraLua.LuaFunction func = ptr =>
