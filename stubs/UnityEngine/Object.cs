@@ -177,7 +177,7 @@ namespace UnityEngine
             }
             foreach (Transform child in transform)
             {
-                child.gameObject.CloneTree(map).transform.SetParent(to, false);
+                child.gameObject.CloneTree(map).transform.Attach(to);
             }
             return copy;
         }
@@ -267,10 +267,16 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            Attach(p);
+            GameObject.Refresh(gameObject);
+        }
+
+        /// <summary>Moves the transform under p without running the life cycle.</summary>
+        internal void Attach(Transform p)
+        {
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = p;
             if (p != null) p.children.Add(this);
-            GameObject.Refresh(gameObject);
         }
 
         public Transform GetChild(int index) { return children[index]; }
