@@ -11,6 +11,8 @@ using UnityEngine.UI;
 
 public static class Host
 {
+    private static bool screen;
+
     /// <summary>The repository folder: the first one up from the program that holds src/Resources.</summary>
     public static string Root
     {
@@ -114,6 +116,9 @@ public static class Host
                 Command(line);
             }
             Engine.Frame();
+            // Like Unity's picture, the screen shows what the frame ends with.
+            if (screen) Print(GameObject.Find("Canvas").transform, 0);
+            screen = false;
             Thread.Sleep(33);
         }
     }
@@ -134,7 +139,7 @@ public static class Host
         }
         else if (words[0] == "screen")
         {
-            Print(GameObject.Find("Canvas").transform, 0);
+            screen = true;
         }
         else
         {

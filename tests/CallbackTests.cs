@@ -18,10 +18,9 @@ public class CallbackTests
             pointer.onMove = function(go) print('moved') end
             pointer.x = 5");
         Engine.Click(go);
-        Assert.Equal(new[] { "down", "up", "click\t5.0" }, Game.Log());
         Engine.Frame();
         Engine.Frame();
-        Assert.Equal(new[] { "moved" }, Game.Log());
+        Assert.Equal(new[] { "moved", "down", "up", "click\t5.0" }, Game.Log());
         Assert.Empty(Game.Lua("pointer.onMove = true pointer.x = 6"));
         Engine.Frame();
         Assert.Empty(Game.Log());
@@ -40,12 +39,14 @@ public class CallbackTests
             local listener = Cs.UnityEngine_GameObject.Find('listened').transform:AddComponent(Cs.ManualWrap.GetType('ToggleEventListener'))
             listener.OnValueChange = function(go, isOn) print('changed', isOn) end");
         Engine.Click(go);
+        Engine.Frame();
         Assert.Equal(new[] { "changed\ttrue" }, Game.Log());
         go.SetActive(false);
         go.GetComponent<Toggle>().isOn = false;
         Assert.Empty(Game.Log());
         go.SetActive(true);
         Engine.Click(go);
+        Engine.Frame();
         Assert.Equal(new[] { "changed\ttrue" }, Game.Log());
     }
 

@@ -28,6 +28,7 @@ public class CardGeneratorTests
     void Click(string path)
     {
         Engine.Click(panel.Find(path).gameObject);
+        Engine.Frame();
     }
 
     void Deal(params int[] cards)
@@ -90,6 +91,8 @@ public class CardGeneratorTests
     {
         DealBothSeats();
         Click("kaipai/BankerText/Toggle (1)");
+        Engine.Frame();
+        Assert.Equal("13", panel.Find("kaipai/count_chair0").GetComponent<Text>().text);
         Deal(14);
         Assert.Equal("3", Remain(6));
         Assert.Equal(13, panel.Find("kaipai/chair0/chair0Content").childCount);

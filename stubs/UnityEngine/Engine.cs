@@ -15,8 +15,9 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static int frame;
         private static Vector2? click;
+        private static readonly List<GameObject> clicked = new List<GameObject>();
 
-        /// <summary>Starts, Updates, coroutines, the OnGUI pass, end-of-frame coroutines, then the destroys.</summary>
+        /// <summary>Starts, Updates, clicks on objects, coroutines, the OnGUI pass, end-of-frame coroutines, then the destroys.</summary>
         public static void Frame()
         {
             frame++;
@@ -30,6 +31,9 @@ namespace UnityEngine
                 }
             }
             Run(behaviours, "Update");
+            GameObject[] gos = clicked.ToArray();
+            clicked.Clear();
+            foreach (GameObject go in gos) Send(go);
             Resume(false);
             Run(behaviours, "OnGUI");
             click = null;
@@ -60,10 +64,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends pointer down, up and click to the object's components that handle them.</summary>
+        /// <summary>In the next frame, after the Updates, as Unity's event system does, sends pointer down, up and click
+        /// to the object's components that handle them.</summary>
         public static void Click(GameObject go)
         {
-            if (!go.activeInHierarchy) return;
+            clicked.Add(go);
+        }
+
+        private static void Send(GameObject go)
+        {
+            if (go.destroyed || !go.activeInHierarchy) return;
             var data = new PointerEventData { position = go.transform.localPosition };
             Component[] handlers = go.components.Where(c => (c as Behaviour)?.enabled != false).ToArray();
             foreach (IPointerDownHandler h in handlers.OfType<IPointerDownHandler>()) h.OnPointerDown(data);
