@@ -459,7 +459,7 @@ public class ManualWrap
             BeginClass(type, type.BaseType, "Cs_" + name);
             #region Construct
             RegFunction("__call", ManualFunction_Call);
-            RegFunction("New", ManualFunction_Call);
+            RegFunction("New", ManualFunction_Call, true);
             #endregion
             #region Function
             MethodInfo[] ms = type.GetMethods(flag);
@@ -557,7 +557,8 @@ public class ManualWrap
     }
     public static void ManualFunction_Call(TryCatchInfo T)
     {
-        Out(T.type.InvokeMember(null, BindingFlags.CreateInstance, null, null, LuaToParams(2)));
+        // __call gets the class table at position 1; New is called with ".", so its arguments start at 1.
+        Out(T.type.InvokeMember(null, BindingFlags.CreateInstance, null, null, LuaToParams(T.isStatic ? 1 : 2)));
     }
     public static void ManualFunction_RegFunc(TryCatchInfo T)
     {

@@ -39,13 +39,13 @@ public class ShareScreenShot : MonoBehaviour {
             StopCoroutine(started);
         }
         //逻辑后台来的分享图通过url的方式分享
-        if (shotOrUrl.Contains("http:")) {
+        if (shotOrUrl.Contains("http:") || shotOrUrl.Contains("https:")) {
             ShareContent content = new ShareContent();
             content.SetImageUrl(shotOrUrl);
             content.SetTitle(title);
             content.SetText(text);
             content.SetShareType(ContentType.Image);
-            ssdk.ShareContent(PlatformType.WeChatMoments, content);
+            ssdk.ShareContent(wechat_type == 1 ? PlatformType.WeChat : PlatformType.WeChatMoments, content);
         //本地截图的方式分享
         } else {
             started = StartCoroutine(StartShare(wechat_type, shotOrUrl, quality, title, text));
@@ -95,11 +95,11 @@ public class ShareScreenShot : MonoBehaviour {
 
         JPGEncoder encoder = new JPGEncoder(tex.GetPixels(), width, height, quality);
         encoder.doEncoding();
-        byte[] imagebytes = encoder.GetBytes();
         
         while (!encoder.isDone) {
             yield return null;
         }
+        byte[] imagebytes = encoder.GetBytes();
         Destroy(tex);
 
         //write to file

@@ -82,9 +82,15 @@ public class SocketClient
 
 	private void OnConnect(IAsyncResult asr)
 	{
+		// Closed here while connecting: there is nothing to report.
+		if (this.client == null)
+		{
+			return;
+		}
 		this.memStream.SetLength(0L);
 		try
 		{
+			this.client.EndConnect(asr);
 			this.outStream = this.client.GetStream();
 			this.client.GetStream().BeginRead(this.byteBuffer, 0, 8192, new AsyncCallback(this.OnRead), null);
 			this.PostMessage(Protocal.Connect, null);
@@ -110,6 +116,11 @@ public class SocketClient
 	private void OnRead(IAsyncResult asr)
 	{
 		int num;
+		// Closed here: Close ended the read, and there is nothing to report.
+		if (this.client == null)
+		{
+			return;
+		}
 		try
 		{
 			lock (this.client.GetStream())
@@ -212,10 +223,7 @@ public class SocketClient
 		{
 			TcpClient tcpClient = this.client;
 			this.client = null;
-			if (tcpClient.Connected)
-			{
-				tcpClient.Close();
-			}
+			tcpClient.Close();
 		}
 	}
 

@@ -1,12 +1,13 @@
 // Stand-in for the JPEG encoder script that ShareScreenShot calls; the encoding is handed on to SkiaSharp.
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 using SkiaSharp;
 using UnityEngine;
 
 public class JPGEncoder
 {
-    public bool isDone;
+    public volatile bool isDone;
     private readonly Color[] pixels;
     private readonly int width;
     private readonly int height;
@@ -21,7 +22,13 @@ public class JPGEncoder
         this.quality = quality;
     }
 
+    /// <summary>Starts the encoding on a worker thread; isDone turns true when GetBytes has the image.</summary>
     public void doEncoding()
+    {
+        new Thread(Encode).Start();
+    }
+
+    private void Encode()
     {
         var rgba = new byte[width * height * 4];
         for (int y = 0; y < height; y++)

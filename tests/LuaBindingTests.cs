@@ -9,7 +9,7 @@ public class LuaBindingTests
     public void CsBindingConstructsCallsAndConvertsTypedArguments()
     {
         var log = Game.Lua(@"
-            local sb = Cs.System_Text_StringBuilder:New('a')
+            local sb = Cs.System_Text_StringBuilder.New('a')
             sb:Append({'int', 5})
             sb.Capacity = {'int', 64}
             print(sb:ToString(), sb.Length, sb.Capacity, tostring(sb))

@@ -100,7 +100,7 @@ public class SocketTests : IDisposable
     }
 
     [Fact]
-    public void OversizeLengthGivesExceptionAndClosingPeerGivesDisconnect()
+    public void OversizeLengthGivesExceptionClosingPeerGivesDisconnectAndClosingHereGivesNothing()
     {
         NetworkStream server = Connect();
         server.Write(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, 0, 4);
@@ -109,6 +109,12 @@ public class SocketTests : IDisposable
         server = Connect();
         server.Close();
         Assert.Equal(new[] { Protocal.Connect, Protocal.Disconnect }, Wait(2));
+        received.Clear();
+        Connect();
+        client.Close();
+        Thread.Sleep(200);
+        MessageCenter.DealMessage();
+        Assert.Equal(new[] { Protocal.Connect }, received.Select(m => (int)m[1]));
     }
 
     [Fact]
