@@ -72,12 +72,7 @@ public class SocketClient
 
 	protected void PostMessage(int cmd, object buffer = null)
 	{
-		MessageCenter.Post("Socket", new object[]
-		{
-			this,
-			cmd,
-			buffer
-		});
+		MessageCenter.Post("Socket", this, cmd, buffer);
 	}
 
 	private void OnConnect(IAsyncResult asr)
@@ -92,7 +87,7 @@ public class SocketClient
 		{
 			this.client.EndConnect(asr);
 			this.outStream = this.client.GetStream();
-			this.client.GetStream().BeginRead(this.byteBuffer, 0, 8192, new AsyncCallback(this.OnRead), null);
+			this.client.GetStream().BeginRead(this.byteBuffer, 0, MAX_READ, new AsyncCallback(this.OnRead), null);
 			this.PostMessage(Protocal.Connect, null);
 		}
 		catch (Exception ex)
@@ -115,7 +110,7 @@ public class SocketClient
 
 	private void OnRead(IAsyncResult asr)
 	{
-		int num;
+		int bytesRead;
 		// Closed here: Close ended the read, and there is nothing to report.
 		if (this.client == null)
 		{
@@ -125,19 +120,19 @@ public class SocketClient
 		{
 			lock (this.client.GetStream())
 			{
-				num = this.client.GetStream().EndRead(asr);
+				bytesRead = this.client.GetStream().EndRead(asr);
 			}
-			if (num < 1)
+			if (bytesRead < 1)
 			{
 				this.OnDisconnected(Protocal.Disconnect, "bytesRead < 1");
 			}
 			else
 			{
-				this.OnReceive(this.byteBuffer, num);
+				this.OnReceive(this.byteBuffer, bytesRead);
 				lock (this.client.GetStream())
 				{
 					Array.Clear(this.byteBuffer, 0, this.byteBuffer.Length);
-					this.client.GetStream().BeginRead(this.byteBuffer, 0, 8192, new AsyncCallback(this.OnRead), null);
+					this.client.GetStream().BeginRead(this.byteBuffer, 0, MAX_READ, new AsyncCallback(this.OnRead), null);
 				}
 			}
 		}
@@ -173,25 +168,25 @@ public class SocketClient
 		this.memStream.Seek(0L, SeekOrigin.Begin);
 		while (this.RemainingBytes() >= 4L)
 		{
-			uint num = this.reader.ReadUInt32();
-			if (num > (uint)int.MaxValue)
+			uint messageLength = this.reader.ReadUInt32();
+			if (messageLength > (uint)int.MaxValue)
 			{
-				throw new InvalidDataException("Invalid message length: " + num);
+				throw new InvalidDataException("Invalid message length: " + messageLength);
 			}
-			if (this.RemainingBytes() < (long)num)
+			if (this.RemainingBytes() < messageLength)
 			{
 				this.memStream.Position -= 4L;
 				break;
 			}
 			MemoryStream memoryStream = new MemoryStream();
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-			binaryWriter.Write(this.reader.ReadBytes((int)num));
+			binaryWriter.Write(this.reader.ReadBytes((int)messageLength));
 			memoryStream.Seek(0L, SeekOrigin.Begin);
 			this.OnReceivedMessage(memoryStream);
 		}
-		byte[] array = this.reader.ReadBytes((int)this.RemainingBytes());
+		byte[] rest = this.reader.ReadBytes((int)this.RemainingBytes());
 		this.memStream.SetLength(0L);
-		this.memStream.Write(array, 0, array.Length);
+		this.memStream.Write(rest, 0, rest.Length);
 	}
 
 	private long RemainingBytes()
@@ -201,19 +196,19 @@ public class SocketClient
 
 	private void OnReceivedMessage(MemoryStream ms)
 	{
-		if (ms.Length >= 11L)
+		if (ms.Length >= HEAD_BASE_LEN)
 		{
 			BinaryReader binaryReader = new BinaryReader(ms);
 			binaryReader.ReadByte();
 			binaryReader.ReadUInt32();
 			binaryReader.ReadUInt32();
-			int num = (int)binaryReader.ReadUInt16();
-			if (num == CMD_GAME_DATA)
+			int command = binaryReader.ReadUInt16();
+			if (command == CMD_GAME_DATA)
 			{
-				num = binaryReader.ReadInt32();
+				command = binaryReader.ReadInt32();
 			}
 			LuaInterface.LuaByteBuffer buffer = new LuaInterface.LuaByteBuffer(binaryReader.ReadBytes((int)(ms.Length - ms.Position)));
-			PostMessage(num, buffer);
+			PostMessage(command, buffer);
 		}
 	}
 
@@ -229,31 +224,30 @@ public class SocketClient
 
 	public void Send(ushort nCommand, LuaInterface.LuaByteBuffer msg, byte nTargetType, int nServerID = 0)
 	{
-		byte[] array;
+		byte[] header;
 
-		if (nTargetType == 39)
+		if (nTargetType == (byte)NODE_TYPE.NODE_TYPE_GD)
 		{
 			LuaFramework.ByteBuffer byteBuffer = new LuaFramework.ByteBuffer();
 			byteBuffer.WriteByte(4);
 			byteBuffer.WriteInt(nServerID);
 			byteBuffer.WriteInt(0);
 			byteBuffer.WriteShort(CMD_GAME_DATA);
-			byteBuffer.WriteInt((int)nCommand);
-			array = byteBuffer.ToBytes();
+			byteBuffer.WriteInt(nCommand);
+			header = byteBuffer.ToBytes();
 		}
 		else
 		{
-			LuaFramework.ByteBuffer byteBuffer2 = new LuaFramework.ByteBuffer();
-			byteBuffer2.WriteByte(nTargetType);
-			byteBuffer2.WriteShort((ushort)nServerID);
-			byteBuffer2.WriteShort(0);
-			byteBuffer2.WriteInt(0);
-			byteBuffer2.WriteShort(nCommand);
-			array = byteBuffer2.ToBytes();
+			LuaFramework.ByteBuffer byteBuffer = new LuaFramework.ByteBuffer();
+			byteBuffer.WriteByte(nTargetType);
+			byteBuffer.WriteShort((ushort)nServerID);
+			byteBuffer.WriteShort(0);
+			byteBuffer.WriteInt(0);
+			byteBuffer.WriteShort(nCommand);
+			header = byteBuffer.ToBytes();
 		}
 
-		byte[] lengthBytes = BitConverter.GetBytes(array.Length + msg.buffer.Length);
-		byte[] array2 = System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Concat<byte>(System.Linq.Enumerable.Concat<byte>(lengthBytes, array), msg.buffer));
-		this.WriteMessage(array2);
+		byte[] lengthBytes = BitConverter.GetBytes(header.Length + msg.buffer.Length);
+		this.WriteMessage(lengthBytes.Concat(header).Concat(msg.buffer).ToArray());
 	}
 }
