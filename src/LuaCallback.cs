@@ -11,11 +11,7 @@ public class LuaCallback : MonoBehaviour
 	{
 		if (this.func != null)
 		{
-			this.func.Call(new object[]
-			{
-				base.transform,
-				state
-			});
+			this.func.Call(base.transform, state);
 		}
 	}
 }

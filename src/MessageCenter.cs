@@ -11,10 +11,10 @@ public class MessageCenter
 
 	private MessageCenter()
 	{
-		Register("Call", new MessageFunc(new CSFunction(delegate (object[] args)
+		Register("Call", new MessageFunc(delegate (object[] args)
 		{
 			(args[0] as MessageFunc).Call(args[1] as object[]);
-		})));
+		}));
 	}
 
 	public static void Register(string msg, MessageFunc func)
@@ -35,11 +35,7 @@ public class MessageCenter
 
 	public static void Call(MessageFunc func, params object[] args)
 	{
-		MessageCenter.Post("Call", new object[]
-		{
-			func,
-			args
-		});
+		MessageCenter.Post("Call", func, args);
 	}
 
 	public static void DealMessage()
