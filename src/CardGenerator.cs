@@ -124,8 +124,8 @@ public class CardGenerator : MonoBehaviour {
             chair0banker.onValueChanged.RemoveAllListeners();
             // Switching banker to chair 0 means chair 1 may no longer hold 14 tiles, so its
             // fourteenth tile goes back to the pool.
-            chair0banker.onValueChanged.AddListener((boo) => {
-                if (boo) {
+            chair0banker.onValueChanged.AddListener((isOn) => {
+                if (isOn) {
                     bankerChairId = 0;
                 }
                 // Index 13 is the last tile after sorting, so the highest-valued tile is the one
@@ -152,8 +152,8 @@ public class CardGenerator : MonoBehaviour {
             chair1banker.onValueChanged.RemoveAllListeners();
             // Mirror of the chair 0 handler: chair 0 loses its fourteenth tile when chair 1
             // becomes banker.
-            chair1banker.onValueChanged.AddListener((boo) => {
-                if (boo) {
+            chair1banker.onValueChanged.AddListener((isOn) => {
+                if (isOn) {
                     bankerChairId = 1;
                 }
                 if (chair0CardContainer.childCount == 14) {
@@ -417,9 +417,9 @@ public class CardGenerator : MonoBehaviour {
                             var oldBtns = newTrans.GetComponentsInChildren<Button>();
                             // Instantiate copies the listeners bound to the original, so they are
                             // rebound to send the clone.
-                            Array.ForEach(oldBtns, iii => {
-                                iii.onClick.RemoveAllListeners();
-                                iii.onClick.AddListener(() => {
+                            Array.ForEach(oldBtns, btn => {
+                                btn.onClick.RemoveAllListeners();
+                                btn.onClick.AddListener(() => {
                                     ButtonClicked(newTrans);
                                 });
                             });
@@ -443,9 +443,9 @@ public class CardGenerator : MonoBehaviour {
                             DecreteRemain(trans);
                             var newTrans = Instantiate<Transform>(trans);
                             var oldBtns = newTrans.GetComponentsInChildren<Button>();
-                            Array.ForEach(oldBtns, iii => {
-                                iii.onClick.RemoveAllListeners();
-                                iii.onClick.AddListener(() => {
+                            Array.ForEach(oldBtns, btn => {
+                                btn.onClick.RemoveAllListeners();
+                                btn.onClick.AddListener(() => {
                                     ButtonClicked(newTrans);
                                 });
                             });
@@ -471,9 +471,9 @@ public class CardGenerator : MonoBehaviour {
                     SetRemainActive(newTrans, false);
                     newTrans.SetParent(baoCardContainer, false);
                     var oldBtns = newTrans.GetComponentsInChildren<Button>();
-                    Array.ForEach(oldBtns, iii => {
-                        iii.onClick.RemoveAllListeners();
-                        iii.onClick.AddListener(() => {
+                    Array.ForEach(oldBtns, btn => {
+                        btn.onClick.RemoveAllListeners();
+                        btn.onClick.AddListener(() => {
                             ButtonClicked(newTrans);
                         });
                     });
@@ -552,8 +552,8 @@ public class CardGenerator : MonoBehaviour {
         SetRemain(t, remain);
     }
 
-    void SetRemainActive(Transform t, bool Boo) {
-        t.FindChild("Remain").gameObject.SetActive(Boo);
+    void SetRemainActive(Transform t, bool show) {
+        t.FindChild("Remain").gameObject.SetActive(show);
     }
 
     /// <summary>
@@ -592,25 +592,25 @@ public class CardGenerator : MonoBehaviour {
     OpenCardData GetOpenCardData(bool validateCheck = true) {
         int[] chair0 = GetCardArray(chair0CardContainer);
         int[] chair1 = GetCardArray(chair1CardContainer);
-        int byCard = -1;
+        int bankAddCard = -1;
         // The banker's fourteenth tile is split off as the extra card, leaving 13 in the hand
         // array.
         if (chair0banker.isOn && chair0CardContainer.childCount == 14) {
-            byCard = chair0[13];
-            var _array = new int[13];
+            bankAddCard = chair0[13];
+            var hand = new int[13];
             for (int i = 0; i < 13; i++) {
-                _array[i] = chair0[i];
+                hand[i] = chair0[i];
             }
-            chair0 = _array;
+            chair0 = hand;
         } else
          if (chair1banker.isOn && chair1CardContainer.childCount == 14) {
-            byCard = chair1[13];
+            bankAddCard = chair1[13];
             
-            var _array = new int[13];
+            var hand = new int[13];
             for (int i = 0; i < 13; i++) {
-                _array[i] = chair1[i];
+                hand[i] = chair1[i];
             }
-            chair1 = _array;
+            chair1 = hand;
         }
 
         OpenCardData data = new OpenCardData() {
@@ -619,7 +619,7 @@ public class CardGenerator : MonoBehaviour {
             byCard = null,
             chair0 = chair0,
             chair1 = chair1,
-            bankAddCard = byCard,
+            bankAddCard = bankAddCard,
         };
         return data;
     }
