@@ -55,8 +55,7 @@ public class ManualWrap
                 string type = LuaDLL.lua_tostring(L, -2);
                 type = type.Remove(type.Length - 2);
                 var m = CheckObjectArray.MakeGenericMethod(GetType(type));
-                var r = m.Invoke(null, new object[] { L, -1 });
-                return r;
+                return m.Invoke(null, new object[] { L, -1 });
             }
         },
     };
@@ -191,8 +190,7 @@ public class ManualWrap
         });
         RegFunction("AddComponent", (T) =>
         {
-            object o = ToLua.CheckObject(TryCatch.L, -1, typeof(Type));
-            Type type = (Type)o;
+            Type type = (Type)ToLua.CheckObject(TryCatch.L, -1, typeof(Type));
             Transform parent = Transform_Child;
             // Returns the existing component when present, so AddComponent never adds a duplicate
             // of the same type.
@@ -429,10 +427,10 @@ public class ManualWrap
                 if (list.Count == 0)
                 {
                     //加载包含该类型的程序集
-                    Assembly assembla = Assembly.GetExecutingAssembly();
-                    AssemblyName[] an = assembla.GetReferencedAssemblies();
-                    foreach (AssemblyName an1 in an)
-                        list.Add(Assembly.Load(an1));
+                    Assembly assembly = Assembly.GetExecutingAssembly();
+                    AssemblyName[] names = assembly.GetReferencedAssemblies();
+                    foreach (AssemblyName name in names)
+                        list.Add(Assembly.Load(name));
                 }
                 foreach (Assembly ass in list)
                 {
@@ -628,25 +626,25 @@ public class ManualWrap
         if (t != null)
         {
             //Text
-            Text lbfont1 = t.GetComponent<Text>();
-            if (lbfont1 == null)
+            Text label = t.GetComponent<Text>();
+            if (label == null)
             {
                 //InputField
-                InputField lbfont2 = t.GetComponent<InputField>();
-                if (lbfont2 != null)
+                InputField input = t.GetComponent<InputField>();
+                if (input != null)
                 {
                     if (text != null)
-                        lbfont2.text = text;
+                        input.text = text;
                     else
-                        return lbfont2.text;
+                        return input.text;
                 }
             }
             else
             {
                 if (text != null)
-                    lbfont1.text = text;
+                    label.text = text;
                 else
-                    return lbfont1.text;
+                    return label.text;
             }
         }
         return string.Empty;
