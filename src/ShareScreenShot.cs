@@ -52,7 +52,7 @@ public class ShareScreenShot : MonoBehaviour {
         }
     }
     //微信web界面分享
-    public void ShareUrl(int webChaType, string targetUrl, string thumbUrl, string title, string text) {
+    public void ShareUrl(int wechat_type, string targetUrl, string thumbUrl, string title, string text) {
         if (text == null) {
             text = string.Empty;
         }
@@ -64,7 +64,7 @@ public class ShareScreenShot : MonoBehaviour {
         content.SetImageUrl(thumbUrl);
         content.SetShareType(ContentType.Webpage);
         // Type 1 shares to a chat. Any other value shares to moments.
-        ssdk.ShareContent(webChaType == 1 ? PlatformType.WeChat : PlatformType.WeChatMoments, content);
+        ssdk.ShareContent(wechat_type == 1 ? PlatformType.WeChat : PlatformType.WeChatMoments, content);
     }
 
     //通过截图分享微信

@@ -14,7 +14,7 @@ public class UpdateContentPositionReset : MonoBehaviour
         }
         else
         {
-            rect.pivot = new Vector3(0.5f, 0.5f);
+            rect.pivot = new Vector2(0.5f, 0.5f);
         }
     } 
 }
